@@ -1,0 +1,4 @@
+// Stand-in for the tweening library: Tools_Pick imports its namespace and calls nothing from it.
+namespace DG.Tweening
+{
+}
