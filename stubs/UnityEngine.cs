@@ -146,7 +146,8 @@ namespace UnityEngine
 
         internal Coroutine(IEnumerator routine) => this.routine = routine;
 
-        internal bool Due => wait == null || (wait.realtime ? Engine.realtime : Engine.time) - from >= wait.seconds;
+        // The allowance absorbs the rounding of the summed frame times.
+        internal bool Due => wait == null || (wait.realtime ? Engine.realtime : Engine.time) - from >= wait.seconds - 1e-6;
 
         /// <summary>Runs to the next yield; false once the coroutine has ended.</summary>
         internal bool Step()
