@@ -317,8 +317,7 @@ public class Mechanic_funtionalitis : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by the hold button. The sound per level matches the one stop() and Update silence,
-    /// though level 7 is not stopped here in stop().
+    /// Called by the hold button. The sound per level matches the one stop() and Update silence.
     /// </summary>
     public void repair()
     {
@@ -356,7 +355,7 @@ public class Mechanic_funtionalitis : MonoBehaviour
     /// </summary>
     public void stop()
     {
-        if (PlayerPrefs.GetInt("Level") == 1 || PlayerPrefs.GetInt("Level") == 2 || PlayerPrefs.GetInt("Level") == 6)
+        if (PlayerPrefs.GetInt("Level") == 1 || PlayerPrefs.GetInt("Level") == 2 || PlayerPrefs.GetInt("Level") == 6 || PlayerPrefs.GetInt("Level") == 7)
         {
             Sound_Manager.instance.tyre.Stop();
         }

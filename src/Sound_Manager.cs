@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Sound_Manager : MonoBehaviour
 {
-    public AudioSource click, main_music, hammer, tyre, paint;
+    public AudioSource click, main_music, hammer, tyre, paint, beep;
     public static Sound_Manager instance;
     void Start()
     {

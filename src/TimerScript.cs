@@ -100,10 +100,12 @@ public class TimerScript : MonoBehaviour
 
     public void StartBeep()
     {
+        Sound_Manager.instance.beep.Play();
     }
 
     public void StopBeep()
     {
+        Sound_Manager.instance.beep.Stop();
     }
     IEnumerator Lvel_fail()
     {

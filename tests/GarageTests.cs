@@ -117,7 +117,8 @@ public class GarageTests
     [Fact]
     public void Level7ClearsTheBarAfterTheLightAndCompletesAfterTheWheel()
     {
-        var garage = Play(7, "walk light");
+        var garage = Play(7, "walk light", "hold", "wait 1", "release");
+        Assert.False(Sound_Manager.instance.tyre.isPlaying);
         Fill(garage);
         Assert.Equal(0, garage.mechanic.work_done.fillAmount);
         Assert.True(garage.mechanic.light.activeSelf);
@@ -161,7 +162,7 @@ public class GarageTests
     }
 
     [Fact]
-    public void TimerCountsDownFailsTwoSecondsAfterZeroAndGivesTheTimeTaken()
+    public void TimerCountsDownBeepsAtTenFailsTwoSecondsAfterZeroAndGivesTheTimeTaken()
     {
         var garage = Play(1);
         var timer = garage.timer;
@@ -176,6 +177,17 @@ public class GarageTests
         }
         timer.GetTimeLeft();
         Assert.Equal((1f, 15f), (timer.min, timer.sec));
+
+        while (timer.timer > 11)
+        {
+            Engine.Frame();
+        }
+        Assert.False(Sound_Manager.instance.beep.isPlaying);
+        while (timer.timer > 10)
+        {
+            Engine.Frame();
+        }
+        Assert.True(Sound_Manager.instance.beep.isPlaying);
 
         while (timer.timer > 0)
         {
