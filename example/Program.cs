@@ -119,6 +119,17 @@ public class Garage
         b.SendMessage(message, a.GetComponent<Collider>());
     }
 
+    /// <summary>A button can be pressed only while it shows.</summary>
+    static string Press(GameObject button, string name, Action press)
+    {
+        if (!button.activeInHierarchy)
+        {
+            return $"the {name} button is hidden";
+        }
+        press();
+        return "";
+    }
+
     /// <summary>Carries out one typed command; returns what it has to say, or an empty string.</summary>
     public string Do(string line)
     {
@@ -133,22 +144,12 @@ public class Garage
                 Touch(mechanic.gameObject, tools, "OnTriggerExit");
                 return "";
             case "hold":
-                if (!mechanic.anim_button.activeInHierarchy)
-                {
-                    return "the hold button is hidden";
-                }
-                mechanic.repair();
-                return "";
+                return Press(mechanic.anim_button, "hold", mechanic.repair);
             case "release":
                 mechanic.stop();
                 return "";
             case "drive":
-                if (!mechanic.test_drive_button.activeInHierarchy)
-                {
-                    return "the test-drive button is hidden";
-                }
-                mechanic.Drive();
-                return "";
+                return Press(mechanic.test_drive_button, "test-drive", mechanic.Drive);
             case "park":
                 Touch(car, parkingZone, "OnTriggerEnter");
                 Touch(car, parkingZone.GetComponent<Park>().parking_point, "OnTriggerEnter");
