@@ -16,9 +16,6 @@ public class Park1 : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // This runs for every collider, so anything entering completes the level in two seconds;
-        // for the car a second coroutine also starts.
-        StartCoroutine(Complete_p());
         if (other.tag == "car")
         {
             // Making the car kinematic stops it in the parking spot.

@@ -80,6 +80,12 @@ public class GarageTests
         Assert.True(garage.carCamera.activeSelf && garage.carCanvas.activeSelf);
         Assert.False(garage.mechanic.gameObject.activeSelf);
 
+        var point = garage.parkingZone.GetComponent<Park>().parking_point;
+        point.SetActive(true);
+        point.SendMessage("OnTriggerEnter", new GameObject("Crate").AddComponent<Collider>());
+        Engine.Run(2.1f);
+        Assert.False(GameManager.complete);
+
         Play(garage, "park");
         Assert.True(garage.parkingZone.GetComponent<Park>().parking_point.activeSelf);
         Assert.True(car.GetComponent<Rigidbody>().isKinematic);
