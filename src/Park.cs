@@ -14,8 +14,10 @@ public class Park : MonoBehaviour
     }
     private void OnTriggerEnter(Collider other)
     {
-        // Any collider entering reveals the parking point, not only the car.
-        parking_point.SetActive(true);
+        if (other.tag == "car")
+        {
+            parking_point.SetActive(true);
+        }
         
     }
 }

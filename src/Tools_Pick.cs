@@ -33,10 +33,11 @@ public class Tools_Pick : MonoBehaviour
     }
     private void OnTriggerExit(Collider other)
     {
-        // Any collider leaving restores the marker and hides the panel, even if it was not the
-        // mechanic.
-        gameObject.GetComponent<MeshRenderer>().enabled = true;
-        Aroow.SetActive(true);
-        tools_panal.SetActive(false);
+        if (other.gameObject.tag.Contains("mechanic"))
+        {
+            gameObject.GetComponent<MeshRenderer>().enabled = true;
+            Aroow.SetActive(true);
+            tools_panal.SetActive(false);
+        }
     }
 }
