@@ -162,9 +162,8 @@ public class Mechanic_funtionalitis : MonoBehaviour
         }
         if (working)
         {
-            // Progress is counted per frame, not per second: 0.98 / 0.002 is 490 frames, about 8 s
-            // at 60 fps but about 16 s at 30 fps.
-            work_done.fillAmount += .002f;
+            // Progress is counted per second of game time: 0.98 / 0.12 is about 8 s at any frame rate.
+            work_done.fillAmount += .12f * Time.deltaTime;
         }
     }
     private void OnTriggerEnter(Collider other)
