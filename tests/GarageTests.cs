@@ -85,9 +85,10 @@ public class GarageTests
         point.SendMessage("OnTriggerEnter", new GameObject("Crate").AddComponent<Collider>());
         Engine.Run(2.1f);
         Assert.False(GameManager.complete);
+        point.SetActive(false);
 
         Play(garage, "park");
-        Assert.True(garage.parkingZone.GetComponent<Park>().parking_point.activeSelf);
+        Assert.True(point.activeSelf);
         Assert.True(car.GetComponent<Rigidbody>().isKinematic);
         AssertCompletesAfter(2);
     }
