@@ -8,7 +8,7 @@ public class TimerScript : MonoBehaviour
 {
 
     public bool isTimeStarted = false;
-    private bool cooroutineStopped = false;
+    private bool countdownRunning = false;
     public static TimerScript instance;
     public float[] LevelTimers;
     public GameObject[] Objectives;
@@ -43,7 +43,7 @@ public class TimerScript : MonoBehaviour
         {
             // The flag lets only one countdown coroutine run at a time, so timer drops by one per
             // real second.
-            if (cooroutineStopped == false)
+            if (countdownRunning == false)
             {
                 StartCoroutine(GetTimerCountDown());
             }
@@ -62,7 +62,7 @@ public class TimerScript : MonoBehaviour
         // level time would never reach 0.
         if (timer == 0 && isTimeStarted == true)
         {
-            StartCoroutine(Lvel_fail());
+            StartCoroutine(Level_fail());
             isTimeStarted = false;
         }
     }
@@ -71,7 +71,7 @@ public class TimerScript : MonoBehaviour
     {
         if (isTimeStarted == true)
         {
-            cooroutineStopped = true;
+            countdownRunning = true;
             // Real time is used so the countdown keeps going even if timeScale is set to 0.
             yield return new WaitForSecondsRealtime(1);
             timer--;
@@ -81,7 +81,7 @@ public class TimerScript : MonoBehaviour
                 StartBeep();
             }
 
-            cooroutineStopped = false;
+            countdownRunning = false;
         }
     }
 
@@ -107,7 +107,7 @@ public class TimerScript : MonoBehaviour
     {
         Sound_Manager.instance.beep.Stop();
     }
-    IEnumerator Lvel_fail()
+    IEnumerator Level_fail()
     {
         yield return new WaitForSeconds(2f);
         GameManager.fail = true;
