@@ -35,7 +35,7 @@ public class Mechanic_funtionalitis : MonoBehaviour
         anim_button = GameObject.FindGameObjectWithTag("button_a");
         anim_button.SetActive(false);
         test_drive_button.SetActive(false);
-        Bonet = GameObject.FindGameObjectWithTag("Bonet"); ;
+        Bonet = GameObject.FindGameObjectWithTag("Bonet");
         // Bonet is looked up again after two seconds, in case the tagged object is not available
         // yet at Start.
         StartCoroutine(wait_start());
@@ -360,7 +360,7 @@ public class Mechanic_funtionalitis : MonoBehaviour
         }
         else if (PlayerPrefs.GetInt("Level") == 3)
         {
-            Sound_Manager.instance.hammer.Stop(); ;
+            Sound_Manager.instance.hammer.Stop();
         }
         else if (PlayerPrefs.GetInt("Level") == 4)
         {
@@ -419,7 +419,7 @@ public class Mechanic_funtionalitis : MonoBehaviour
     public IEnumerator  wait_start()
     {
         yield return new WaitForSeconds(2f);
-        Bonet = GameObject.FindGameObjectWithTag("Bonet"); ;
+        Bonet = GameObject.FindGameObjectWithTag("Bonet");
     }
     /// <summary>
     /// The short delay lets the follow camera apply the new distance for a frame before it is
