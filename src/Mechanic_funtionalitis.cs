@@ -56,7 +56,7 @@ public class Mechanic_funtionalitis : MonoBehaviour
         // The camera is looked up every frame because trigger handlers and coroutines read this
         // field and need the current main camera.
         camera = GameObject.FindGameObjectWithTag("MainCamera");
-        // The threshold is 0.98 rather than 1 so float steps of 0.002 still count as finished.
+        // The threshold is 0.98 rather than 1 so the fill's float steps (0.002 a frame at 60 fps) still count.
         // Nothing resets the bar in most levels, so this block runs every frame afterwards and
         // starts a new coroutine each time.
         if (work_done.fillAmount >=.98f)
